@@ -1,0 +1,6 @@
+/// <summary>
+/// Empty class, no members.
+/// </summary>
+public class IDCloudWrapperiOS
+{
+}
