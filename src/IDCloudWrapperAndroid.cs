@@ -280,6 +280,7 @@ public class IDCloudWrapperAndroid
     {
         foreach (KeyValuePair<string, string> vElement in m_vDataForCloud)
         {
+            UnityEngine.Debug.Log("IDCloudWrapperAndroid -> " + vElement.Key + " = " + vElement.Value);
         }
     }
     #endregion

@@ -230,6 +230,7 @@ public class IDCloudWrapperEditor
     {
         foreach (KeyValuePair<string, string> vElement in m_vDataForCloud)
         {
+            UnityEngine.Debug.Log("IDCloudWrapperEditor -> " + vElement.Key + " = " + vElement.Value);
         }
     }
     #endregion
