@@ -46,12 +46,13 @@ public class IDCloudEditorBinding
     public static void LoadFromCloud()
     {
         string strJSon = string.Empty;
+        string strPath = CloudFilePath;
 
         try
         {
-            if (File.Exists(CloudFilePath) == true)
+            if (File.Exists(strPath) == true)
             {
-                strJSon = File.ReadAllText(CloudFilePath);
+                strJSon = File.ReadAllText(strPath);
             }
         }
         catch (IOException cException)
