@@ -270,8 +270,6 @@ public class IDCloudWrapperAndroid
     /// </summary>
     public static void ClearDownloadedCloudData()
     {
-        m_vDataForCloud.Clear();
-
         m_strDataFromCloud  = string.Empty;
         m_bIsLoadingData    = false;
     }

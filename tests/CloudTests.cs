@@ -18,6 +18,7 @@ public class CloudTests
         PlayGameServices.signIn();
         IDCloudWrapperAndroid.CloudAvailable = true;
         IDCloudWrapperAndroid.CloudEnabled = true;
+        IDCloudWrapperAndroid.ClearCloud();
         IDCloudWrapperAndroid.ClearDownloadedCloudData();
         IDCloudWrapperEditor.CloudEnabled = true;
         IDCloudWrapperEditor.ClearCloud();
@@ -156,7 +157,8 @@ public class CloudTests
         IDCloudWrapperAndroid.Save();
         IDCloudWrapperAndroid.Load();
         IDCloudWrapperAndroid.ClearDownloadedCloudData();
-        Assert.False(IDCloudWrapperAndroid.HasDataFromCloud || IDCloudWrapperAndroid.HasDataForCloud);
+        Assert.False(IDCloudWrapperAndroid.HasDataFromCloud);
+        Assert.True(IDCloudWrapperAndroid.HasKeyForCloud("Clear"));
 
         Dictionary<string, object> vData;
         IDCloudWrapperEditor.SetIntForCloud("Clear", 3);
