@@ -110,9 +110,6 @@ public class IDCloudWrapperAndroid
                 m_bIsSendingData = true;
                 PlayGameServices.saveSnapshot("CloudData", true, tSnapshotData, "CloudData", GPGSnapshotConflictPolicy.MOST_RECENTLY_MODIFIED);
             }
-            else
-            {
-            }
         }
     }
 
