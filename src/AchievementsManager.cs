@@ -208,13 +208,9 @@ public class AchievementsManager : TSingleton<AchievementsManager>
 		// above zero counts, and 10 of them unlock the album.
 		for (int i = 0; i < 5; i++)
 		{
-			float fTempDuration = 0.0f;
-
 			for (int j = 1; j < 4; j++)
 			{
-				fTempDuration = PlayerPrefs.GetFloat("SongLength_" + j + "_" + i, 0.0f);
-				
-				if (fTempDuration > 0.0f)
+				if (PlayerPrefs.GetFloat("SongLength_" + j + "_" + i, 0.0f) > 0.0f)
 				{
 					nTempCounter++;
 				}
